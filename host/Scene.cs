@@ -47,6 +47,7 @@ public static class Scene
     private static T Screen<T>(string name, string titleKey = null) where T : IHUD, new()
     {
         T screen = Add<T>(name, canvas);
+        ((RectTransform)screen.transform).sizeDelta = new Vector2(480f, 800f);
         screen.bg1 = Add<Image>("bg1", screen.transform);
         screen.bg1.gameObject.AddComponent<CanvasGroup>();
         if (titleKey != null) Label("Title", screen.transform, titleKey);
@@ -92,12 +93,12 @@ public static class Scene
         QuestManager questManager = game.AddComponent<QuestManager>();
         questManager.questList = new[]
         {
-            Quest(0, global::Quest.TypeOfQuest.scan, "Smok przy bramie", "The dragon at the gate", "Znajdź smoka przy bramie i zeskanuj go.", "Find the dragon at the gate and scan it."),
-            Quest(1, global::Quest.TypeOfQuest.answers, "Imiona elfów", "The elves' names", "Podaj imiona dwóch elfów z programu.", "Name two elves from the programme.", 2, "Elrond", "Arwena", "Legolas"),
-            Quest(2, global::Quest.TypeOfQuest.scan, "Tarcza rycerza", "The knight's shield", "Zeskanuj tarczę rycerza na arenie.", "Scan the knight's shield at the arena."),
-            Quest(3, global::Quest.TypeOfQuest.answers, "Herby", "Coats of arms", "Jakie zwierzęta są w herbach przy scenie?", "Which animals are on the coats of arms by the stage?", 2, "lew", "orzeł", "smok"),
-            Quest(4, global::Quest.TypeOfQuest.scan, "Mapa krainy", "The map of the land", "Zeskanuj mapę krainy w namiocie.", "Scan the map of the land in the tent."),
-            Quest(5, global::Quest.TypeOfQuest.answers, "Ostatnia próba", "The last trial", "Co łączy drużynę?", "What holds the fellowship together?", 1, "przyjaźń", "friendship"),
+            Quest(0, global::Quest.TypeOfQuest.scan, "Smok", "The dragon", "Zeskanuj smoka przy bramie.", "Scan the dragon at the gate."),
+            Quest(1, global::Quest.TypeOfQuest.answers, "Elfy", "The elves", "Podaj imiona dwóch elfów.", "Name two elves.", 2, "Elrond", "Arwena", "Legolas"),
+            Quest(2, global::Quest.TypeOfQuest.scan, "Tarcza", "The shield", "Zeskanuj tarczę na arenie.", "Scan the shield at the arena."),
+            Quest(3, global::Quest.TypeOfQuest.answers, "Herby", "Coats of arms", "Jakie zwierzęta są w herbach?", "Which animals are on the coats of arms?", 2, "lew", "orzeł", "smok"),
+            Quest(4, global::Quest.TypeOfQuest.scan, "Mapa", "The map", "Zeskanuj mapę w namiocie.", "Scan the map in the tent."),
+            Quest(5, global::Quest.TypeOfQuest.answers, "Próba", "The trial", "Co łączy drużynę?", "What holds the fellowship together?", 1, "przyjaźń", "friendship"),
         };
         ServerManager serverManager = game.AddComponent<ServerManager>();
         UIManager uiManager = game.AddComponent<UIManager>();

@@ -6,101 +6,100 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using SkiaSharp;
 
-namespace UnityEngine
+namespace UnityEngine;
+
+public static class Screen
 {
-    public static class Screen
-    {
-        public static int width = 480, height = 800;
-        internal static SKBitmap picture = new SKBitmap(width, height);
+    public static int width = 480, height = 800;
+    internal static SKBitmap picture = new SKBitmap(width, height);
 
-        // The host's `camera FILE`: the camera now shows that picture, stretched over the screen.
-        public static void ShowPicture(string file)
-        {
-            picture = new SKBitmap(width, height);
-            using (SKBitmap source = SKBitmap.Decode(file))
-            using (SKCanvas canvas = new SKCanvas(picture))
-                canvas.DrawBitmap(source, SKRect.Create(width, height));
-        }
+    // The host's `camera FILE`: the camera now shows that picture, stretched over the screen.
+    public static void ShowPicture(string file)
+    {
+        picture = new SKBitmap(width, height);
+        using (SKBitmap source = SKBitmap.Decode(file))
+        using (SKCanvas canvas = new SKCanvas(picture))
+            canvas.DrawBitmap(source, SKRect.Create(width, height));
+    }
+}
+
+public class Texture2D : Object
+{
+    public SKBitmap bitmap;
+
+    public Texture2D(int width, int height) => bitmap = new SKBitmap(Math.Max(width, 1), Math.Max(height, 1));
+
+    public int width => bitmap.Width;
+    public int height => bitmap.Height;
+
+    // Screen coordinates start at the bottom left, as in Unity.
+    public void ReadPixels(Rect source, int destX, int destY)
+    {
+        using (SKCanvas canvas = new SKCanvas(bitmap))
+            canvas.DrawBitmap(Screen.picture, SKRect.Create(source.x, Screen.height - source.y - source.height, source.width, source.height),
+                SKRect.Create(destX, destY, source.width, source.height));
     }
 
-    public class Texture2D : Object
+    public void Apply() { }
+
+    public byte[] EncodeToJPG() => bitmap.Encode(SKEncodedImageFormat.Jpeg, 75).ToArray();
+
+    public bool LoadImage(byte[] data)
     {
-        public SKBitmap bitmap;
-
-        public Texture2D(int width, int height) { bitmap = new SKBitmap(Math.Max(width, 1), Math.Max(height, 1)); }
-
-        public int width { get { return bitmap.Width; } }
-        public int height { get { return bitmap.Height; } }
-
-        // Screen coordinates start at the bottom left, as in Unity.
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            using (SKCanvas canvas = new SKCanvas(bitmap))
-                canvas.DrawBitmap(Screen.picture, SKRect.Create(source.x, Screen.height - source.y - source.height, source.width, source.height),
-                    SKRect.Create(destX, destY, source.width, source.height));
-        }
-
-        public void Apply() { }
-
-        public byte[] EncodeToJPG() { return bitmap.Encode(SKEncodedImageFormat.Jpeg, 75).ToArray(); }
-
-        public bool LoadImage(byte[] data)
-        {
-            SKBitmap decoded = SKBitmap.Decode(data);
-            if (decoded == null) return false;
-            bitmap = decoded;
-            return true;
-        }
+        SKBitmap decoded = SKBitmap.Decode(data);
+        if (decoded == null) return false;
+        bitmap = decoded;
+        return true;
     }
+}
 
-    public class Sprite : Object
+public class Sprite : Object
+{
+    public Texture2D texture;
+    public Rect rect;
+
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
     {
-        public Texture2D texture;
-        public Rect rect;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
-        }
+        return new Sprite { texture = texture, rect = rect, name = texture.name };
     }
+}
 
-    public class WWWForm
+public class WWWForm
+{
+    internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
+
+    public void AddField(string fieldName, string value) => content.Add(new StringContent(value), fieldName);
+    public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
+    public void AddBinaryData(string fieldName, byte[] contents, string fileName) => content.Add(new ByteArrayContent(contents), fieldName, fileName);
+}
+
+public class WWW
+{
+    private readonly Task request;
+    public string text = "";
+    public string error;
+
+    public WWW(string url, WWWForm form) => request = Post(url, form);
+
+    public bool isDone => request.IsCompleted;
+    internal void Wait() => request.Wait();
+
+    private async Task Post(string url, WWWForm form)
     {
-        internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
-
-        public void AddField(string fieldName, string value) { content.Add(new StringContent(value), fieldName); }
-        public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { content.Add(new ByteArrayContent(contents), fieldName, fileName); }
-    }
-
-    public class WWW
-    {
-        private readonly Task request;
-        public string text = "";
-        public string error;
-
-        public WWW(string url, WWWForm form) { request = Post(url, form); }
-
-        public bool isDone { get { return request.IsCompleted; } }
-        internal void Wait() { request.Wait(); }
-
-        private async Task Post(string url, WWWForm form)
+        string proxy = Environment.GetEnvironmentVariable("http_proxy");
+        HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
+        try
         {
-            string proxy = Environment.GetEnvironmentVariable("http_proxy");
-            HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
-            try
+            using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
             {
-                using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
-                {
-                    HttpResponseMessage response = await client.PostAsync(url, form.content);
-                    text = await response.Content.ReadAsStringAsync();
-                    if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
-                }
+                HttpResponseMessage response = await client.PostAsync(url, form.content);
+                text = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
             }
-            catch (Exception e)
-            {
-                error = e.Message;
-            }
+        }
+        catch (Exception e)
+        {
+            error = e.Message;
         }
     }
 }
