@@ -39,17 +39,18 @@ public static class Commands
     {
         string[] words = line.Trim().Split(' ', 3);
         GameObject target = words.Length > 1 ? Find(words[1]) : null;
+        bool onShown = words[0] == "type" || words[0] == "click";
+        if ((onShown || words[0] == "see" || words[0] == "lose") && (target == null || onShown && !target.activeInHierarchy))
+        {
+            Console.WriteLine("not shown: " + line);
+            return;
+        }
         switch (words[0])
         {
             case "type":
             case "click":
-                if (target == null || !target.activeInHierarchy)
-                {
-                    Console.WriteLine(words[1] + " is not shown");
-                    return;
-                }
-                if (words[0] == "type") target.GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
-                else target.GetComponent<Button>().onClick.Invoke();
+                if (words[0] == "type") target.GetComponent<InputField>()?.text = words.Length > 2 ? words[2] : "";
+                else target.GetComponent<Button>()?.onClick.Invoke();
                 break;
             case "swipe":
                 SwipeManager swipe = UnityEngine.Object.FindObjectOfType<SwipeManager>();
