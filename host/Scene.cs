@@ -6,6 +6,7 @@ using SmartLocalization.Editor;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
+using QuestType = Quest.TypeOfQuest;
 
 public static class Scene
 {
@@ -18,15 +19,9 @@ public static class Scene
         return go;
     }
 
-    private static T Add<T>(string name, Transform parent) where T : Component, new()
-    {
-        return Make(name, parent).AddComponent<T>();
-    }
+    private static T Add<T>(string name, Transform parent) where T : Component, new() => Make(name, parent).AddComponent<T>();
 
-    private static Sprite Art(string name)
-    {
-        return Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
-    }
+    private static Sprite Art(string name) => Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
 
     private static Text Label(string name, Transform parent, string key = null)
     {
@@ -61,10 +56,8 @@ public static class Scene
         return rect;
     }
 
-    private static Quest Quest(int id, Quest.TypeOfQuest type, string titlePL, string titleEN, string descriptionPL, string descriptionEN, int minNoOfGoodAnswers = 0, params string[] answers)
-    {
-        return new Quest { _id = id, typeOfQuest = type, titlePL = titlePL, titleEN = titleEN, descriptionPL = descriptionPL, desctiptionEN = descriptionEN, minNoOfGoodAnswers = minNoOfGoodAnswers, answers = answers };
-    }
+    private static Quest Quest(int id, QuestType type, string titlePL, string titleEN, string descriptionPL, string descriptionEN, int minNoOfGoodAnswers = 0, params string[] answers)
+        => new Quest { _id = id, typeOfQuest = type, titlePL = titlePL, titleEN = titleEN, descriptionPL = descriptionPL, desctiptionEN = descriptionEN, minNoOfGoodAnswers = minNoOfGoodAnswers, answers = answers };
 
     private static GameObject ChatPrefab(string name)
     {
@@ -93,12 +86,12 @@ public static class Scene
         QuestManager questManager = game.AddComponent<QuestManager>();
         questManager.questList = new[]
         {
-            Quest(0, global::Quest.TypeOfQuest.scan, "Smok", "The dragon", "Zeskanuj smoka przy bramie.", "Scan the dragon at the gate."),
-            Quest(1, global::Quest.TypeOfQuest.answers, "Elfy", "The elves", "Podaj imiona dwóch elfów.", "Name two elves.", 2, "Elrond", "Arwena", "Legolas"),
-            Quest(2, global::Quest.TypeOfQuest.scan, "Tarcza", "The shield", "Zeskanuj tarczę na arenie.", "Scan the shield at the arena."),
-            Quest(3, global::Quest.TypeOfQuest.answers, "Herby", "Coats of arms", "Jakie zwierzęta są w herbach?", "Which animals are on the coats of arms?", 2, "lew", "orzeł", "smok"),
-            Quest(4, global::Quest.TypeOfQuest.scan, "Mapa", "The map", "Zeskanuj mapę w namiocie.", "Scan the map in the tent."),
-            Quest(5, global::Quest.TypeOfQuest.answers, "Próba", "The trial", "Co łączy drużynę?", "What holds the fellowship together?", 1, "przyjaźń", "friendship"),
+            Quest(0, QuestType.scan, "Smok", "The dragon", "Zeskanuj smoka przy bramie.", "Scan the dragon at the gate."),
+            Quest(1, QuestType.answers, "Elfy", "The elves", "Podaj imiona dwóch elfów.", "Name two elves.", 2, "Elrond", "Arwena", "Legolas"),
+            Quest(2, QuestType.scan, "Tarcza", "The shield", "Zeskanuj tarczę na arenie.", "Scan the shield at the arena."),
+            Quest(3, QuestType.answers, "Herby", "Coats of arms", "Jakie zwierzęta są w herbach?", "Which animals are on the coats of arms?", 2, "lew", "orzeł", "smok"),
+            Quest(4, QuestType.scan, "Mapa", "The map", "Zeskanuj mapę w namiocie.", "Scan the map in the tent."),
+            Quest(5, QuestType.answers, "Próba", "The trial", "Co łączy drużynę?", "What holds the fellowship together?", 1, "przyjaźń", "friendship"),
         };
         ServerManager serverManager = game.AddComponent<ServerManager>();
         UIManager uiManager = game.AddComponent<UIManager>();
@@ -205,7 +198,7 @@ public static class Scene
         Add<BackgroundPlaneBehaviour>("BackgroundPlane", arCamera.transform);
         foreach (Quest quest in questManager.questList)
         {
-            if (quest.typeOfQuest != global::Quest.TypeOfQuest.scan) continue;
+            if (quest.typeOfQuest != QuestType.scan) continue;
             CylinderTargetBehaviour target = Add<CylinderTargetBehaviour>("Target" + quest._id, root.transform);
             target.TrackableName = target.name;
             target.gameObject.AddComponent<ElrodorTrackableEventHandler>().questID = quest._id;

@@ -251,4 +251,122 @@ public class GameTests : IDisposable
         CameraDevice.Instance.focusModes = new(Enum.GetValues<CameraDevice.FocusMode>());
         Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_NORMAL, CameraDevice.Instance.focusMode);
     }
+
+    [Fact]
+    public void ReadChat()
+    {
+        Ask("action=insert_user", "name=Bob");
+        Ask("action=sent_message", "user_id=1", "desc=Hi", "date=10:00");
+        Ask("action=sent_message", "user_id=9", "desc=Ghost", "date=10:01");
+        SignUp("Ala");
+        Ask("action=sent_message", "user_id=2", "desc=Hello", "date=10:02");
+        Run("swipe left");
+        Transform holder = Commands.Find("ChatHolder").transform;
+        Assert.Equal(new[] { "Bob Hi 10:00", "YOU Hello 10:02" }, holder.GetComponentsInChildren<ChatMessage>(false).Select(m => m.nickname.text + " " + m.message.text + " " + m.date.text));
+        Assert.Equal(240f, ((RectTransform)holder).sizeDelta.y);
+        Transform first = holder.GetChild(0);
+        Run("wait 15");
+        Assert.Same(first, holder.GetChild(0));
+        Ask("action=sent_message", "user_id=1", "desc=Bye", "date=10:03");
+        Run("wait 15");
+        Assert.Equal(3, holder.childCount);
+        Run("swipe right");
+        Ask("action=sent_message", "user_id=1", "desc=Late", "date=10:04");
+        Run("wait 15");
+        Assert.Equal(3, holder.childCount);
+    }
+
+    [Fact]
+    public void ChatWithoutServerSaysSo()
+    {
+        SignUp("Ala");
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:1");
+        Run("swipe left");
+        Assert.Equal("No connection to the server", Text("PopupText"));
+    }
+
+    [Fact]
+    public void SendMessage()
+    {
+        SignUp("Ala");
+        Run("swipe left", "click Send");
+        Assert.Equal("0", Ask("action=get_checksum"));
+        Get<InputField>("ChatInput").text = "Hello";
+        Get<Button>("Send").onClick.Invoke();
+        Assert.Equal("", Get<InputField>("ChatInput").text);
+        Assert.True(Shown("Loader") && Text("LoaderText").StartsWith("S e n d i n g"));
+        Run("wait 1");
+        Assert.Matches(@"^1\[@@\]Hello\[@@\]\d{1,2}:\d\d\[endline\]$", Ask("action=get_message"));
+        Assert.Equal("YOU", Get<ChatMessage>("whitechat").nickname.text);
+    }
+
+    [Fact]
+    public void SwipeThroughScreens()
+    {
+        SignUp("Ala");
+        string[] screens = { "QuestLog", "ChatScreen", "ElrodorINFO", "ProgramScreen", "ProgramScreen" };
+        Run("swipe right");
+        foreach (string screen in screens)
+        {
+            Assert.True(Shown(screen));
+            Run("swipe left");
+        }
+        Run("swipe right");
+        Assert.True(Shown("ElrodorINFO"));
+    }
+
+    [Fact]
+    public void PolishLanguage()
+    {
+        Environment.SetEnvironmentVariable("LANG", "pl_PL.UTF-8");
+        SignUp("Ala");
+        Assert.Equal("Dziennik zadań", Text("Title"));
+        Assert.Equal("logo_pl", Get<Image>("Logo").sprite.name);
+        Assert.StartsWith("Ł a d u j ę", Text("LoaderText"));
+        Assert.Equal("1.  Smok", Get<QuestButton>("Quest1").GetComponentInChildren<Text>().text);
+        Run("swipe left", "swipe left", "click SiteButton", "swipe left", "click ProgramButton");
+        Assert.Contains("OpenURL http://festival-pl.example/2016/\nOpenURL http://festival-pl.example/2016/program/", log.ToString().Replace("\r", ""));
+    }
+
+    [Fact]
+    public void EnglishLanguage()
+    {
+        SignUp("Ala");
+        Assert.Equal("Quest log", Text("Title"));
+        Assert.Equal("logo_en", Get<Image>("Logo").sprite.name);
+        Run("swipe left", "swipe left", "click SiteButton", "swipe left", "click ProgramButton");
+        Assert.Contains("OpenURL http://festival-en.example/2016/\nOpenURL http://festival-en.example/2016/program/", log.ToString().Replace("\r", ""));
+    }
+
+    [Fact]
+    public void BackgroundsChangeEveryFifteenSeconds()
+    {
+        SignUp("Ala");
+        Image shown = Get<QuestLog>("QuestLog").bg1, hidden = Get<ChatScreen>("ChatScreen").bg1;
+        Run("wait 14");
+        Assert.Equal("background2", hidden.sprite.name);
+        Assert.InRange(shown.GetComponent<CanvasGroup>().alpha, 0.001f, 0.1f);
+        Assert.Equal("background1", shown.sprite.name);
+        Run("wait 2");
+        Assert.Equal("background2", shown.sprite.name);
+        Assert.Equal(0.12f, shown.GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void LoaderDots()
+    {
+        Scene.Build();
+        Get<Loader>("Loader").ShowLoader("L ");
+        string[] texts = Enumerable.Range(0, 60).Select(i => { Commands.Frames(1); return Text("LoaderText"); }).Distinct().ToArray();
+        Assert.Equal(4, texts.Length);
+        Assert.Contains("L |L . |L . . |L . . . ", string.Join("|", texts.Concat(texts)));
+    }
+
+    [Fact]
+    public void WidthFollowsParent()
+    {
+        SignUp("Ala");
+        Run("swipe left");
+        Assert.Equal(480f, ((RectTransform)Commands.Find("ChatHolder").transform).sizeDelta.x);
+    }
 }

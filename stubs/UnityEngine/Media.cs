@@ -46,7 +46,7 @@ public class Texture2D : Object
 
     public bool LoadImage(byte[] data)
     {
-        SKBitmap decoded = SKBitmap.Decode(data);
+        SKBitmap decoded = data.Length == 0 ? null : SKBitmap.Decode(data);
         if (decoded == null) return false;
         bitmap = decoded;
         return true;
