@@ -14,7 +14,7 @@ public static class Scene
 
     private static GameObject Make(string name, Transform parent)
     {
-        GameObject go = new GameObject(name);
+        GameObject go = new(name);
         go.transform.SetParent(parent);
         return go;
     }
@@ -74,7 +74,7 @@ public static class Scene
     public static void Build()
     {
         Engine.Reset();
-        GameObject root = new GameObject("Scene");
+        GameObject root = new("Scene");
         root.SetActive(false);
         Resources.Add("donequest", Art("donequest"));
         ChatPrefab("whitechat");

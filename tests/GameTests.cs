@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Builder;
 using SkiaSharp;
 using UnityEngine;
 using UnityEngine.UI;
-using Vuforia;
+using static Vuforia.CameraDevice;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,7 +15,7 @@ using Xunit;
 public class GameTests : IDisposable
 {
     private readonly WebApplication server = GameServer.Start(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
-    private readonly StringWriter log = new StringWriter();
+    private readonly StringWriter log = new();
     private readonly string picture = Path.GetTempFileName();
 
     public GameTests()
@@ -24,7 +24,7 @@ public class GameTests : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS", Path.GetTempFileName());
         Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         Console.SetOut(log);
-        SKBitmap red = new SKBitmap(40, 40);
+        SKBitmap red = new(40, 40);
         red.Erase(SKColors.Red);
         File.WriteAllBytes(picture, red.Encode(SKEncodedImageFormat.Png, 100).ToArray());
     }
@@ -45,11 +45,11 @@ public class GameTests : IDisposable
         Run("type Login " + name, "click Next", "click Next", "click Back");
     }
 
-    private string Ask(params string[] fields)
+    private string Ask(string fields)
     {
-        MultipartFormDataContent form = new MultipartFormDataContent();
-        foreach (string[] field in fields.Select(f => f.Split('=', 2))) form.Add(new StringContent(field[1]), field[0]);
-        using HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false });
+        MultipartFormDataContent form = new();
+        foreach (string[] field in fields.Split('&').Select(f => f.Split('=', 2))) form.Add(new StringContent(field[1]), field[0]);
+        using HttpClient client = new(new HttpClientHandler { UseProxy = false });
         return client.PostAsync(server.Urls.First(), form).Result.Content.ReadAsStringAsync().Result;
     }
 
@@ -71,7 +71,7 @@ public class GameTests : IDisposable
         Assert.Equal("Ala", Text("NickName"));
         Assert.True(Red("Avatar"));
         Assert.True(Red("MyAvatar"));
-        string[] user = Ask("action=get_user", "id=1").Split("[@@]");
+        string[] user = Ask("action=get_user&id=1").Split("[@@]");
         Assert.Equal("Ala", user[0]);
         Assert.Equal(0xD8, Convert.FromBase64String(user[1])[1]);
         Run("click Next");
@@ -84,7 +84,7 @@ public class GameTests : IDisposable
         Scene.Build();
         Run("click Next");
         Assert.Equal("Login nie może być pusty", Text("PopupText"));
-        Assert.Equal("-1", Ask("action=get_user", "id=1"));
+        Assert.Equal("-1", Ask("action=get_user&id=1"));
         Run("click Close");
         Assert.False(Shown("MessagePopup"));
     }
@@ -93,7 +93,7 @@ public class GameTests : IDisposable
     public void TakenNameIsRefusedInTheLanguage()
     {
         Environment.SetEnvironmentVariable("LANG", "pl_PL.UTF-8");
-        Ask("action=insert_user", "name=Ala");
+        Ask("action=insert_user&name=Ala");
         Scene.Build();
         Run("type Login Ala", "click Next");
         Assert.Equal("Ten login jest już zajęty", Text("PopupText"));
@@ -130,8 +130,8 @@ public class GameTests : IDisposable
         Run("click Profile", "type Login Ola", "camera " + picture, "click PhotoButton", "click Yes", "click Next");
         Assert.True(Shown("QuestLog"));
         Assert.Equal("Ola", Text("NickName"));
-        Assert.StartsWith("Ola[@@]", Ask("action=get_user", "id=1"));
-        Assert.Equal("-1", Ask("action=get_user", "id=2"));
+        Assert.StartsWith("Ola[@@]", Ask("action=get_user&id=1"));
+        Assert.Equal("-1", Ask("action=get_user&id=2"));
     }
 
     [Fact]
@@ -139,12 +139,12 @@ public class GameTests : IDisposable
     {
         Scene.Build();
         Run("click FrontCamera");
-        Assert.Equal(CameraDevice.CameraDirection.CAMERA_FRONT, CameraDevice.Instance.direction);
-        Assert.True(CameraDevice.Instance.started);
+        Assert.Equal(CameraDirection.CAMERA_FRONT, Instance.direction);
+        Assert.True(Instance.started);
         Run("click BackCamera");
-        Assert.Equal(CameraDevice.CameraDirection.CAMERA_DEFAULT, CameraDevice.Instance.direction);
+        Assert.Equal(CameraDirection.CAMERA_DEFAULT, Instance.direction);
         Run("click FrontCamera", "type Login Ala", "click Next");
-        Assert.Equal(CameraDevice.CameraDirection.CAMERA_DEFAULT, CameraDevice.Instance.direction);
+        Assert.Equal(CameraDirection.CAMERA_DEFAULT, Instance.direction);
     }
 
     [Fact]
@@ -243,23 +243,23 @@ public class GameTests : IDisposable
     [Fact]
     public void CameraFocusFallsBackAndIsChosenAgainOnResume()
     {
-        CameraDevice.Instance.focusModes.Remove(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
+        Instance.focusModes.Remove(FocusMode.FOCUS_MODE_CONTINUOUSAUTO);
         Scene.Build();
-        Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO, CameraDevice.Instance.focusMode);
-        CameraDevice.Instance.focusModes.Remove(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO);
+        Assert.Equal(FocusMode.FOCUS_MODE_TRIGGERAUTO, Instance.focusMode);
+        Instance.focusModes.Remove(FocusMode.FOCUS_MODE_TRIGGERAUTO);
         Run("pause", "resume");
-        CameraDevice.Instance.focusModes = new(Enum.GetValues<CameraDevice.FocusMode>());
-        Assert.Equal(CameraDevice.FocusMode.FOCUS_MODE_NORMAL, CameraDevice.Instance.focusMode);
+        Instance.focusModes = new(Enum.GetValues<FocusMode>());
+        Assert.Equal(FocusMode.FOCUS_MODE_NORMAL, Instance.focusMode);
     }
 
     [Fact]
     public void ReadChat()
     {
-        Ask("action=insert_user", "name=Bob");
-        Ask("action=sent_message", "user_id=1", "desc=Hi", "date=10:00");
-        Ask("action=sent_message", "user_id=9", "desc=Ghost", "date=10:01");
+        Ask("action=insert_user&name=Bob");
+        Ask("action=sent_message&user_id=1&desc=Hi&date=10:00");
+        Ask("action=sent_message&user_id=9&desc=Ghost&date=10:01");
         SignUp("Ala");
-        Ask("action=sent_message", "user_id=2", "desc=Hello", "date=10:02");
+        Ask("action=sent_message&user_id=2&desc=Hello&date=10:02");
         Run("swipe left");
         Transform holder = Commands.Find("ChatHolder").transform;
         Assert.Equal(new[] { "Bob Hi 10:00", "YOU Hello 10:02" }, holder.GetComponentsInChildren<ChatMessage>(false).Select(m => m.nickname.text + " " + m.message.text + " " + m.date.text));
@@ -267,11 +267,11 @@ public class GameTests : IDisposable
         Transform first = holder.GetChild(0);
         Run("wait 15");
         Assert.Same(first, holder.GetChild(0));
-        Ask("action=sent_message", "user_id=1", "desc=Bye", "date=10:03");
+        Ask("action=sent_message&user_id=1&desc=Bye&date=10:03");
         Run("wait 15");
         Assert.Equal(3, holder.childCount);
         Run("swipe right");
-        Ask("action=sent_message", "user_id=1", "desc=Late", "date=10:04");
+        Ask("action=sent_message&user_id=1&desc=Late&date=10:04");
         Run("wait 15");
         Assert.Equal(3, holder.childCount);
     }
@@ -309,10 +309,12 @@ public class GameTests : IDisposable
         foreach (string screen in screens)
         {
             Assert.True(Shown(screen));
-            Run("swipe left");
+            Run("click SiteButton", "click ProgramButton", "swipe left");
         }
         Run("swipe right");
         Assert.True(Shown("ElrodorINFO"));
+        Assert.Contains("OpenURL http://festival-en.example/2016/\n", log.ToString());
+        Assert.Contains("OpenURL http://festival-en.example/2016/program/", log.ToString());
     }
 
     [Fact]
@@ -325,17 +327,7 @@ public class GameTests : IDisposable
         Assert.StartsWith("Ł a d u j ę", Text("LoaderText"));
         Assert.Equal("1.  Smok", Get<QuestButton>("Quest1").GetComponentInChildren<Text>().text);
         Run("swipe left", "swipe left", "click SiteButton", "swipe left", "click ProgramButton");
-        Assert.Contains("OpenURL http://festival-pl.example/2016/\nOpenURL http://festival-pl.example/2016/program/", log.ToString().Replace("\r", ""));
-    }
-
-    [Fact]
-    public void EnglishLanguage()
-    {
-        SignUp("Ala");
-        Assert.Equal("Quest log", Text("Title"));
-        Assert.Equal("logo_en", Get<Image>("Logo").sprite.name);
-        Run("swipe left", "swipe left", "click SiteButton", "swipe left", "click ProgramButton");
-        Assert.Contains("OpenURL http://festival-en.example/2016/\nOpenURL http://festival-en.example/2016/program/", log.ToString().Replace("\r", ""));
+        Assert.Contains("OpenURL http://festival-pl.example/2016/\nOpenURL http://festival-pl.example/2016/program/", log.ToString());
     }
 
     [Fact]

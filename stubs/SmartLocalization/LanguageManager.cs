@@ -13,7 +13,7 @@ public class LanguageManager
     public event ChangeLanguageEventHandler OnChangeLanguage;
 
     private static LanguageManager instance;
-    private Dictionary<string, string> texts = new Dictionary<string, string>();
+    private Dictionary<string, string> texts = new();
 
     public static LanguageManager Instance => instance ?? (instance = new LanguageManager());
     public static bool HasInstance => instance != null;

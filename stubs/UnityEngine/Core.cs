@@ -13,7 +13,7 @@ public class Object
 {
     public string name;
     internal bool destroyed;
-    internal static readonly List<Object> pendingDestroy = new List<Object>();
+    internal static readonly List<Object> pendingDestroy = new();
 
     public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
@@ -42,7 +42,7 @@ public class Object
 
 public class GameObject : Object
 {
-    internal List<Component> components = new List<Component>();
+    internal List<Component> components = new();
     public bool activeSelf { get; private set; } = true;
 
     public GameObject(string name)
@@ -155,7 +155,7 @@ public class Behaviour : Component
 {
     private bool isEnabled = true;
     internal bool awoken, live, started;
-    private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+    private static readonly Dictionary<string, MethodInfo> methods = new();
 
     public bool enabled
     {
@@ -192,7 +192,7 @@ public class Behaviour : Component
 public class MonoBehaviour : Behaviour
 {
     private class Invocation { public MonoBehaviour owner; public string method; public float at, rate; }
-    private static readonly List<Invocation> invocations = new List<Invocation>();
+    private static readonly List<Invocation> invocations = new();
 
     public Coroutine StartCoroutine(IEnumerator routine)
     {
@@ -241,7 +241,7 @@ public class WaitForSeconds : YieldInstruction
 
 public class Coroutine : YieldInstruction
 {
-    internal static readonly List<Coroutine> all = new List<Coroutine>();
+    internal static readonly List<Coroutine> all = new();
     internal IEnumerator routine;
     internal MonoBehaviour owner;
     internal bool done;
@@ -276,8 +276,8 @@ public class Coroutine : YieldInstruction
 
 public class Transform : Component, IEnumerable
 {
-    internal static readonly List<Transform> roots = new List<Transform>();
-    internal List<Transform> children = new List<Transform>();
+    internal static readonly List<Transform> roots = new();
+    internal List<Transform> children = new();
     public Transform parent { get; internal set; }
     public Vector3 position;
     public Quaternion rotation;
@@ -311,7 +311,7 @@ public class Transform : Component, IEnumerable
 public class RectTransform : Transform
 {
     public Vector2 sizeDelta;
-    public Vector2 pivot = new Vector2(0.5f, 0.5f);
+    public Vector2 pivot = new(0.5f, 0.5f);
 
     public void GetLocalCorners(Vector3[] corners)
     {

@@ -11,14 +11,14 @@ namespace UnityEngine;
 public static class Screen
 {
     public static int width = 480, height = 800;
-    internal static SKBitmap picture = new SKBitmap(width, height);
+    internal static SKBitmap picture = new(width, height);
 
     // The host's `camera FILE`: the camera now shows that picture, stretched over the screen.
     public static void ShowPicture(string file)
     {
         picture = new SKBitmap(width, height);
         using (SKBitmap source = SKBitmap.Decode(file))
-        using (SKCanvas canvas = new SKCanvas(picture))
+        using (SKCanvas canvas = new(picture))
             canvas.DrawBitmap(source, SKRect.Create(width, height));
     }
 }
@@ -35,7 +35,7 @@ public class Texture2D : Object
     // Screen coordinates start at the bottom left, as in Unity.
     public void ReadPixels(Rect source, int destX, int destY)
     {
-        using (SKCanvas canvas = new SKCanvas(bitmap))
+        using (SKCanvas canvas = new(bitmap))
             canvas.DrawBitmap(Screen.picture, SKRect.Create(source.x, Screen.height - source.y - source.height, source.width, source.height),
                 SKRect.Create(destX, destY, source.width, source.height));
     }
@@ -66,7 +66,7 @@ public class Sprite : Object
 
 public class WWWForm
 {
-    internal readonly MultipartFormDataContent content = new MultipartFormDataContent();
+    internal readonly MultipartFormDataContent content = new();
 
     public void AddField(string fieldName, string value) => content.Add(new StringContent(value), fieldName);
     public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
@@ -90,7 +90,7 @@ public class WWW
         HttpClientHandler handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
         try
         {
-            using (HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(10) })
+            using (HttpClient client = new(handler) { Timeout = TimeSpan.FromSeconds(10) })
             {
                 HttpResponseMessage response = await client.PostAsync(url, form.content);
                 text = await response.Content.ReadAsStringAsync();

@@ -27,8 +27,7 @@ public struct Vector3
 
 public struct Quaternion
 {
-    public float x, y, z, w;
-    public static Quaternion identity => new Quaternion { w = 1f };
+    public static Quaternion identity => new Quaternion();
 }
 
 public struct Color
@@ -64,7 +63,7 @@ public static class Time
 
 public static class Random
 {
-    private static readonly System.Random random = new System.Random();
+    private static readonly System.Random random = new();
     public static int Range(int min, int max) => random.Next(min, max);
 }
 
@@ -114,7 +113,7 @@ public static class PlayerPrefs
 
 public static class Resources
 {
-    internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+    internal static readonly Dictionary<string, Object> assets = new();
 
     // The host registers what the project's Resources folder would hold; a prefab leaves the scene.
     public static void Add(string path, Object asset)
@@ -127,10 +126,8 @@ public static class Resources
     public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 }
 
-[AttributeUsage(AttributeTargets.Field)]
 public class SerializeField : Attribute { }
 
-[AttributeUsage(AttributeTargets.Class)]
 public class RequireComponent : Attribute
 {
     public RequireComponent(Type type) { }

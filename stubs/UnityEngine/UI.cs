@@ -48,11 +48,11 @@ namespace UnityEngine.UI
 
     public class Button : Behaviour
     {
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick = new();
 
         public class ButtonClickedEvent
         {
-            private readonly List<Action> calls = new List<Action>();
+            private readonly List<Action> calls = new();
             public void AddListener(Action call) => calls.Add(call);
             public void Invoke() { foreach (Action call in calls.ToArray()) call(); }
         }

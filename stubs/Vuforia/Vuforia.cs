@@ -14,7 +14,7 @@ public class CameraDevice
     public static CameraDevice Instance { get; } = new CameraDevice();
 
     // The modes this device has: all of them unless a test says otherwise.
-    public HashSet<FocusMode> focusModes = new HashSet<FocusMode>((FocusMode[])Enum.GetValues(typeof(FocusMode)));
+    public HashSet<FocusMode> focusModes = new((FocusMode[])Enum.GetValues(typeof(FocusMode)));
     public FocusMode focusMode;
     public CameraDirection direction;
     public bool started;
@@ -60,7 +60,7 @@ public class TrackableBehaviour : MonoBehaviour
 
     public string TrackableName;
     public Status CurrentStatus = Status.NOT_FOUND;
-    private readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
+    private readonly List<ITrackableEventHandler> handlers = new();
 
     public void RegisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Add(handler);
 

@@ -24,7 +24,7 @@ public class GameServer
     public static WebApplication Start(string[] args)
     {
         WebApplication app = WebApplication.Create(args);
-        GameServer server = new GameServer();
+        GameServer server = new();
         app.MapPost("{**path}", server.Handle);
         app.StartAsync().Wait();
         return app;
@@ -70,7 +70,7 @@ public class GameServer
 
     private static byte[] Photo(IFormCollection form)
     {
-        MemoryStream photo = new MemoryStream();
+        MemoryStream photo = new();
         form.Files["photo"]?.CopyTo(photo);
         return photo.ToArray();
     }
