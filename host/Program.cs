@@ -16,7 +16,8 @@ public static class Commands
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            Run(line);
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine(e.Message); }
         }
     }
 

@@ -132,6 +132,8 @@ public class GameTests : IDisposable
         Assert.Equal("Ola", Text("NickName"));
         Assert.StartsWith("Ola[@@]", Ask("action=get_user&id=1"));
         Assert.Equal("-1", Ask("action=get_user&id=2"));
+        Run("swipe left");
+        Assert.True(Shown("ChatScreen"));
     }
 
     [Fact]
@@ -263,7 +265,7 @@ public class GameTests : IDisposable
         Run("swipe left");
         Transform holder = Commands.Find("ChatHolder").transform;
         Assert.Equal(new[] { "Bob Hi 10:00", "YOU Hello 10:02" }, holder.GetComponentsInChildren<ChatMessage>(false).Select(m => m.nickname.text + " " + m.message.text + " " + m.date.text));
-        Assert.Equal(240f, ((RectTransform)holder).sizeDelta.y);
+        Assert.Equal(new Vector2(480f, 240f), ((RectTransform)holder).sizeDelta);
         Transform first = holder.GetChild(0);
         Run("wait 15");
         Assert.Same(first, holder.GetChild(0));
@@ -352,13 +354,5 @@ public class GameTests : IDisposable
         string[] texts = Enumerable.Range(0, 60).Select(i => { Commands.Frames(1); return Text("LoaderText"); }).Distinct().ToArray();
         Assert.Equal(4, texts.Length);
         Assert.Contains("L |L . |L . . |L . . . ", string.Join("|", texts.Concat(texts)));
-    }
-
-    [Fact]
-    public void WidthFollowsParent()
-    {
-        SignUp("Ala");
-        Run("swipe left");
-        Assert.Equal(480f, ((RectTransform)Commands.Find("ChatHolder").transform).sizeDelta.x);
     }
 }
