@@ -349,8 +349,7 @@ public static class Engine
         foreach (Object o in Object.pendingDestroy.ToList())
         {
             Object.pendingDestroy.Remove(o);
-            if (o is GameObject g) g.DestroyNow();
-            else if (o is Component c) { c.gameObject.components.Remove(c); c.destroyed = true; }
+            ((GameObject)o).DestroyNow();
         }
     }
 

@@ -56,11 +56,10 @@ public class Texture2D : Object
 public class Sprite : Object
 {
     public Texture2D texture;
-    public Rect rect;
 
     public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
     {
-        return new Sprite { texture = texture, rect = rect, name = texture.name };
+        return new Sprite { texture = texture, name = texture.name };
     }
 }
 
@@ -81,7 +80,6 @@ public class WWW
 
     public WWW(string url, WWWForm form) => request = Post(url, form);
 
-    public bool isDone => request.IsCompleted;
     internal void Wait() => request.Wait();
 
     private async Task Post(string url, WWWForm form)

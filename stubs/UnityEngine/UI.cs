@@ -32,11 +32,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Image : Behaviour
-    {
-        public Sprite sprite;
-        public Color color = Color.white;
-    }
+    public class Image : Behaviour { public Sprite sprite; }
 
     public class Text : Behaviour
     {
