@@ -200,7 +200,7 @@ public static class Scene
         {
             if (quest.typeOfQuest != QuestType.scan) continue;
             CylinderTargetBehaviour target = Add<CylinderTargetBehaviour>("Target" + quest._id, root.transform);
-            target.TrackableName = target.name;
+            target.TrackableName = target.gameObject.name;
             target.gameObject.AddComponent<ElrodorTrackableEventHandler>().questID = quest._id;
             target.gameObject.AddComponent<Animation>();
             GameObject model = Make("Model", target.transform);

@@ -201,6 +201,7 @@ public class GameTests : IDisposable
         Assert.True(Quests[0].isCompleted);
         Assert.True(Shown("WinScreen"));
         Run("lose Target0");
+        Assert.Contains("Trackable Target0 found", log.ToString());
         Assert.False(Get<Renderer>("Model").enabled || Get<Collider>("Model").enabled);
         Run("click Back", "click Quest1", "click Scan", "see Target0");
         Assert.True(Shown("QuestScanner"));
