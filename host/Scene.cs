@@ -71,7 +71,7 @@ public static class Scene
         return prefab;
     }
 
-    public static void Build()
+    public static void Build(float scaleFactor = 1f)
     {
         Engine.Reset();
         GameObject root = new("Scene");
@@ -99,7 +99,7 @@ public static class Scene
         SwipeManager swipeManager = game.AddComponent<SwipeManager>();
 
         canvas = Make("Canvas", root.transform).transform;
-        canvas.gameObject.AddComponent<Canvas>();
+        canvas.gameObject.AddComponent<Canvas>().scaleFactor = scaleFactor;
 
         QuestLog questLog = Screen<QuestLog>("QuestLog", "QuestLog.Title");
         LocalizedSprite logo = Add<LocalizedSprite>("Logo", questLog.transform);

@@ -36,7 +36,7 @@ public class CreateAccountScreen : IHUD
         canvas = FindObjectOfType<Canvas>();
         scale = canvas.scaleFactor;
 
-        playerAvatar = new Texture2D((int)(photoArea.sizeDelta.x * scale), (int)(photoArea.sizeDelta.y * scale));
+        playerAvatar = new Texture2D(Mathf.CeilToInt(photoArea.sizeDelta.x * scale), Mathf.CeilToInt(photoArea.sizeDelta.y * scale));
     }
 
     /// <summary>

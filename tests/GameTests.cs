@@ -56,7 +56,7 @@ public class GameTests : IDisposable
     [Fact]
     public void CreateAccount()
     {
-        Scene.Build();
+        Scene.Build(4f / 3f);
         Run("swipe left", "camera " + picture, "click PhotoButton");
         Assert.True(Shown("CreateAccountScreen"));
         Assert.True(Red("AvatarImage"));

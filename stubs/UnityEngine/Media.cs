@@ -32,9 +32,10 @@ public class Texture2D : Object
     public int width => bitmap.Width;
     public int height => bitmap.Height;
 
-    // Screen coordinates start at the bottom left, as in Unity.
+    // Screen coordinates start at the bottom left, as in Unity, which reads nothing past the texture's edge.
     public void ReadPixels(Rect source, int destX, int destY)
     {
+        if (destX + source.width > width || destY + source.height > height) { Debug.LogError("Trying to read pixel out of bounds"); return; }
         using (SKCanvas canvas = new(bitmap))
             canvas.DrawBitmap(Screen.picture, SKRect.Create(source.x, Screen.height - source.y - source.height, source.width, source.height),
                 SKRect.Create(destX, destY, source.width, source.height));
