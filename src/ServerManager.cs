@@ -108,7 +108,7 @@ public class ServerManager : MonoBehaviour
 
             if (result == "-1")
             {
-                Debug.Log("error");
+                messagePopup.ShowMessagePopup(LocalizationManager.serverLogin);
             }
             else
             {
