@@ -20,13 +20,13 @@ public class TipManager : MonoBehaviour {
             }
             else
             {
-                // Integer Random.Range excludes the maximum, so RN is 0 to 3 and one enable in
+                // Integer Random.Range excludes the maximum, so roll is 0 to 3 and one enable in
                 // four schedules the fade, after a delay of 1 to 4 seconds.
-                int RN = Random.Range(0, 4);
-                if (RN == 0)
+                int roll = Random.Range(0, 4);
+                if (roll == 0)
                 {
-                    int mn = Random.Range(1, 5);
-                    Invoke("DoMagic", (float)(mn));
+                    int delay = Random.Range(1, 5);
+                    Invoke("StartFade", delay);
                 }
             }
         }	
@@ -37,7 +37,7 @@ public class TipManager : MonoBehaviour {
     /// </summary>
     void OnDisable()
     {
-        this.CancelInvoke("DoMagic");
+        this.CancelInvoke("StartFade");
         tip.alpha = 1.0f;
         solve.alpha = 0.0f;
     }
@@ -50,7 +50,7 @@ public class TipManager : MonoBehaviour {
         gratz.interactable = true;
         gratz.blocksRaycasts = true;
     }
-    void DoMagic () {
+    void StartFade () {
 		StartCoroutine(FadeChange());
 	}
 	
