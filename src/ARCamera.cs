@@ -44,9 +44,9 @@ public class ARCamera : MonoBehaviour
 			successSet = false;
 		}
 	}
-	void OnApplicationFocus (bool paused)
+	void OnApplicationFocus (bool hasFocus)
 	{
-		if (paused) {
+		if (hasFocus) {
 			isSet = false;
 			successSet = false;
 		}
