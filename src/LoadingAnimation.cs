@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class LoadingAnimation : MonoBehaviour {
     private Text txt;
-    private int j = 0;
+    private int dotCount = 0;
 
     private string loadingText = string.Empty;
 
@@ -16,17 +16,17 @@ public class LoadingAnimation : MonoBehaviour {
 
     private void ChangeWriting()
     {
-        j %= 4;
+        dotCount %= 4;
         string msg = loadingText;
 
 
-        for (int i = 0; i < j; i++)
+        for (int i = 0; i < dotCount; i++)
         {
             msg += ". ";
         }
 
         txt.text = msg;
-        j++;
+        dotCount++;
     }
 
     public void SetLoaderMessage(string msg)
