@@ -22,7 +22,6 @@ public class WidthLikeParent : MonoBehaviour {
 		rectTransform.GetLocalCorners( corners );
 		// Corners 0 and 2 are bottom-left and top-right, so their difference is the rect's size;
 		// only x is used.
-		Vector3 width = corners[ 2 ] - corners[ 0 ];
-		return width;
+		return corners[ 2 ] - corners[ 0 ];
 	}
 }
