@@ -209,20 +209,20 @@ public class ServerManager : MonoBehaviour
         {
             string result = www.text;
             string[] stringSeparators = new string[] { "[endline]" };
-            string[] targets = result.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
+            string[] lines = result.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
 
             stringSeparators = new string[] { "[@@]" };
 
             List<Message> msgs = new List<Message>();
 
-            for (int i = 0; i < targets.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
-                string[] target = targets[i].Split(stringSeparators, StringSplitOptions.None);
+                string[] fields = lines[i].Split(stringSeparators, StringSplitOptions.None);
 
                 Message msg = new Message();
-                msg.userid = int.Parse(target[0]);
-                msg.desc = target[1];
-                msg.date = target[2];
+                msg.userid = int.Parse(fields[0]);
+                msg.desc = fields[1];
+                msg.date = fields[2];
 
                 msgs.Add(msg);
 
@@ -265,13 +265,13 @@ public class ServerManager : MonoBehaviour
 
             string[] stringSeparators = new string[] { "[@@]" };
 
-            string[] target = result.Split(stringSeparators, StringSplitOptions.None);
+            string[] fields = result.Split(stringSeparators, StringSplitOptions.None);
 
             Texture2D tex = new Texture2D(512, 512);
-            tex.LoadImage(Convert.FromBase64String(target[1]));
+            tex.LoadImage(Convert.FromBase64String(fields[1]));
 
             Sprite sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-            Player player = new Player(id, target[0], sprite);
+            Player player = new Player(id, fields[0], sprite);
             playerDatabase.Add(id, player);
         }
     }
