@@ -17,7 +17,7 @@ public class Player {
     public string Name
     {
         get { return _name; }
-        private set {; }
+        private set { }
     }
 
     public Sprite Avatar
